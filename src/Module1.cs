@@ -146,4 +146,20 @@ public class SyncController
 			Console.WriteLine("ReleaseClearance Completed");
 	}
 }
+
+public static class Module1
+{
+	public static bool mTrace;
+
+	/// <summary>
+	/// -trace on the command line turns mTrace on. Records the request time, then releases.
+	/// </summary>
+	public static void Main(String[] args)
+	{
+		mTrace = Array.IndexOf(args, "-trace") >= 0;
+		var controller = new SyncController("SyncTS");
+		controller.SaveRequestTime();
+		controller.ReleaseClearance();
+	}
+}
 }
