@@ -11,7 +11,6 @@
 namespace SyncTS
 {
     using System;
-    using System.Runtime.InteropServices;
 
 public class ResourceData
 {
@@ -60,7 +59,6 @@ public class SyncController
 	ResourceData mRes;
 	HGBase.MutexEx mMutex;
 	System.Int32 mInterval;
-	[return: MarshalAs(UnmanagedType.U1)]
 	bool FirstRequest()
 	{
 		return (!System.IO.File.Exists(this.mRes.HistoryFile));
