@@ -114,7 +114,7 @@ public class SyncController
 			try
 			{
 				if (mutex != null)
-					((IDisposable)mutex).Dispose();
+					mutex.Dispose();
 				mutex = null;
 			}
 			catch (Exception x)
@@ -132,7 +132,7 @@ public class SyncController
 		try
 		{
 			if (mMutex != null)
-				((IDisposable)mMutex).Dispose();
+				mMutex.Dispose();
 			mMutex = null;
 		}
 		catch (Exception x)
