@@ -26,11 +26,9 @@ public class ResourceData
 	/// </summary>
 	public ResourceData()
 	{
-		var file = HGBase.PscanServCommon.TimeStampIntervalManager.TimeStampIntervalFile();
-		this.IntervalLicense = file;
-		var path = System.IO.Path.GetDirectoryName(file);
-		this.DirectoryPath = path;
-		if (!System.IO.Directory.Exists(path))
+		this.IntervalLicense = HGBase.PscanServCommon.TimeStampIntervalManager.TimeStampIntervalFile();
+		this.DirectoryPath = System.IO.Path.GetDirectoryName(this.IntervalLicense);
+		if (!System.IO.Directory.Exists(this.DirectoryPath))
 			System.IO.Directory.CreateDirectory(this.DirectoryPath);
 		this.HistoryFile = System.IO.Path.Combine(this.DirectoryPath, "laststamp.dat");
 		this.ErrorLog = System.IO.Path.Combine(this.DirectoryPath, "error.log");
@@ -89,17 +87,15 @@ public class SyncController
 
 			mutex = new HGBase.MutexEx("Global\\com.norlerix.SyncTS.TimeRecord");
 			mutex.Wait(0);
-			System.DateTime time = System.DateTime.Now;
 			// Stores local DateTime.Now ticks as decimal text, replacing any earlier value.
-			System.IO.File.WriteAllText(this.mRes.HistoryFile, time.Ticks.ToString());
+			System.IO.File.WriteAllText(this.mRes.HistoryFile, System.DateTime.Now.Ticks.ToString());
 
 			if (this.Config.TraceLog)
 				HGBase.Tr.D(System.String.Format("{0} : Request Time Saved.", this.mName));
 
 			if (Module1.mTrace)
 			{
-				var time2 = DateTime.Now;
-				Console.WriteLine("SaveRequestTime Completed. " + time2.Ticks.ToString());
+				Console.WriteLine("SaveRequestTime Completed. " + DateTime.Now.Ticks.ToString());
 			}
 		}
 		catch (Exception x)
